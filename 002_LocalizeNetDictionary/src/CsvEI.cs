@@ -115,19 +115,19 @@ namespace Localize.Net.Dictionary
             {
                 // Text fields are written as raw bytes in each language's own code page, so the
                 // writer is flushed first to keep its buffered output in order. Quotes inside the
-                // texts are not escaped.
+                // texts are doubled.
                 writer.Write("\"");
                 writer.Flush();
                 byte[] address;
                 System.Globalization.CultureInfo cult = System.Globalization.CultureInfo.CreateSpecificCulture(origLang);
                 System.Text.Encoding code = Encoding.GetEncoding(cult.TextInfo.ANSICodePage);
-                address = code.GetBytes(origString);
+                address = code.GetBytes(origString.Replace("\"", "\"\""));
                 writer.BaseStream.Write(address, 0, address.Length);
                 writer.Write("\",,\"");
                 writer.Flush();
                 cult = System.Globalization.CultureInfo.CreateSpecificCulture(translLang);
                 code = Encoding.GetEncoding(cult.TextInfo.ANSICodePage);
-                address = code.GetBytes(translString);
+                address = code.GetBytes(translString.Replace("\"", "\"\""));
                 writer.BaseStream.Write(address, 0, address.Length);
                 // Output has empty accelerator fields and type TXT.
                 writer.WriteLine("\",,TXT");
@@ -196,7 +196,6 @@ namespace Localize.Net.Dictionary
             bool quated = len > pos && s[pos] == '"';
             if (quated)
                 ++pos;
-            bool Dq = false;
             while (pos < len)
             {
                 // Inside quotes, a doubled quote stands for a literal quote; a quote followed by a
@@ -205,10 +204,7 @@ namespace Localize.Net.Dictionary
                 {
                     ++pos;
                     if (s[pos] == '"')
-                    {
                         ++pos;
-                        Dq = true;
-                    }
                     else
                         if (s[pos] == ',' || s[pos] == ';')
                         {
@@ -216,8 +212,6 @@ namespace Localize.Net.Dictionary
                             break;
                         }
                     res += '"';
-                    if (Dq)
-                        res += '"';
                 }
                 if (!quated && (s[pos] == ',' || s[pos] == ';'))
                     break;

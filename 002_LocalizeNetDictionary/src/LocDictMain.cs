@@ -202,16 +202,16 @@ namespace Localize.Net.Dictionary
 
         public void Rename(string oldPrefix, string newPrefix, string language)
         {
-            // Unlike OpenName and Remove, the prefixes are used as given, without GetNamePrefix.
-            string oldName = String.Format("{0}\\{1}LocNet2_{2}.dictionary", runDirectory, oldPrefix, language);
+            string oldName = String.Format("{0}\\{1}LocNet2_{2}.dictionary", runDirectory, GetNamePrefix(oldPrefix),
+                                                                             language);
             if (File.Exists(oldName))
             {
-                string newFullName = String.Format("{0}\\{1}LocNet2_{2}.dictionary", runDirectory, newPrefix, 
-                                                                                     language);
+                string newFullName = String.Format("{0}\\{1}LocNet2_{2}.dictionary", runDirectory, 
+                                                                   GetNamePrefix(newPrefix), language);
                 File.Move(oldName, newFullName);
                 prefix = newPrefix;
-                // Holds the full path here, while OpenName stores only the file name.
-                openedName = newFullName;
+                fullName = newFullName;
+                openedName = Path.GetFileName(newFullName);
             }
         }
 
@@ -225,8 +225,8 @@ namespace Localize.Net.Dictionary
             {
                 locDictStruct.WriteXml(fullName, XmlWriteMode.IgnoreSchema);
                 locDictStruct.AcceptChanges();
-                // Raises Modified(true) even after a successful save.
-                DoModified();
+                if (Modified != null)
+                    Modified(false);
                 return true;
             }
             catch

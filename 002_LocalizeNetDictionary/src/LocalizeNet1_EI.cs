@@ -100,7 +100,7 @@ namespace Localize.Net.Dictionary
                 // Any read or parse failure drops the loaded data and ends this call with null;
                 // the next call moves on to the next queued file.
                 locDictStruct.Clear();
-                translIndex = 0;
+                translIndex = -1;
             }
             return readDataResult;
         }
