@@ -82,6 +82,18 @@ namespace Localize.Tests
         }
 
         [Fact]
+        public void ShortHeaderPrintsWhatIsMissingAndWritesNoLibrary()
+        {
+            string project = Project("LocBuildShort");
+            File.WriteAllLines(project, File.ReadAllLines(project).Take(3));
+
+            string output = Run(project);
+            Assert.Contains("Product Version expected", output);
+            Assert.Contains("Press enter to finish", output);
+            Assert.False(File.Exists(Path.Combine(Path.GetDirectoryName(project), "App.Loc.dll")));
+        }
+
+        [Fact]
         public void NoArgumentPrintsHelp()
         {
             Assert.Contains("Structure of project.txt:", Run());

@@ -26,33 +26,33 @@ namespace LocBuild011 {
 					using(StreamReader sr = File.OpenText(args[0]))
 					{
 						string projectName = sr.ReadLine();
-						if (projectName == null || projectName.IndexOf(@"Project Name=") != 0 ) Console.WriteLine(@"Project Name expected");
+						if (projectName == null || projectName.IndexOf(@"Project Name=") != 0 ) { Console.WriteLine(@"Project Name expected"); goto finish; }
 						// Keeps everything after the first '=', e.g. "Project Name=App.Loc" gives
 						// "App.Loc"; any later '=' stays in the value.
 						projectName = projectName.Remove(0, projectName.IndexOf('=')+1);
 
 						string language = sr.ReadLine();
-						if (language == null || language.IndexOf(@"Language=") != 0 ) Console.WriteLine(@"Language expected");
+						if (language == null || language.IndexOf(@"Language=") != 0 ) { Console.WriteLine(@"Language expected"); goto finish; }
 						language = language.Remove(0, language.IndexOf('=')+1);
 
 						string product = sr.ReadLine();
-						if (product == null || product.IndexOf(@"Product=") != 0 ) Console.WriteLine(@"Product expected");
+						if (product == null || product.IndexOf(@"Product=") != 0 ) { Console.WriteLine(@"Product expected"); goto finish; }
 						product = product.Remove(0, product.IndexOf('=')+1);
 
 						string productVersion = sr.ReadLine();
-						if (productVersion == null || productVersion.IndexOf(@"Product Version=") != 0 ) Console.WriteLine(@"Product Version expected");
+						if (productVersion == null || productVersion.IndexOf(@"Product Version=") != 0 ) { Console.WriteLine(@"Product Version expected"); goto finish; }
 						productVersion = productVersion.Remove(0, productVersion.IndexOf('=')+1);
 
 						string company = sr.ReadLine();
-						if (company == null || company.IndexOf(@"Company=") != 0 ) Console.WriteLine(@"Company expected");
+						if (company == null || company.IndexOf(@"Company=") != 0 ) { Console.WriteLine(@"Company expected"); goto finish; }
 						company = company.Remove(0, company.IndexOf('=')+1);
 
 						string copyright = sr.ReadLine();
-						if (copyright == null || copyright.IndexOf(@"Copyright=") != 0 ) Console.WriteLine(@"Copyright expected");
+						if (copyright == null || copyright.IndexOf(@"Copyright=") != 0 ) { Console.WriteLine(@"Copyright expected"); goto finish; }
 						copyright = copyright.Remove(0, copyright.IndexOf('=')+1);
 
 						string trademark = sr.ReadLine();
-						if (trademark == null || trademark.IndexOf(@"Trademark=") != 0 ) Console.WriteLine(@"Trademark expected");
+						if (trademark == null || trademark.IndexOf(@"Trademark=") != 0 ) { Console.WriteLine(@"Trademark expected"); goto finish; }
 						trademark = trademark.Remove(0, trademark.IndexOf('=')+1);
 
 						AppDomain appDomain = Thread.GetDomain();
@@ -85,6 +85,7 @@ namespace LocBuild011 {
 									IResourceWriter rw = modBuilder.DefineResource(resourceName, @"Description", ResourceAttributes.Public);
 									IDictionaryEnumerator rEnumerator = rr.GetEnumerator();
 									while (rEnumerator.MoveNext()) rw.AddResource((string)rEnumerator.Key, rEnumerator.Value);
+									rr.Close();
 									Console.WriteLine(@"Added assembly: " + resxLine);
 								}
 								catch (Exception exception)
@@ -125,6 +126,7 @@ namespace LocBuild011 {
 				Console.WriteLine(@"Trademark=[...]");
 				Console.WriteLine(@"list of resx files");
 			}
+			finish:
 			Console.WriteLine(@"");
 			Console.WriteLine(@"Press enter to finish");
 			// Waits for Enter so the console window stays open to show the messages.

@@ -66,11 +66,13 @@ namespace Localize.Net.Dictionary
             }
             catch (Exception)
             {
-                // On any error the current file is dropped and the call returns null; the next
-                // call moves on to the next queued file.
+                // On any error the current file is dropped and reading moves on to the next
+                // queued file.
                 if (reader != null)
                     reader.Close();
                 reader = null;
+                if (nameList != null)
+                    result = ExiReadData();
             }
             return result;
         }

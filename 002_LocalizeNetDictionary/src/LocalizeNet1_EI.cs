@@ -97,10 +97,12 @@ namespace Localize.Net.Dictionary
             }
             catch (Exception)
             {
-                // Any read or parse failure drops the loaded data and ends this call with null;
-                // the next call moves on to the next queued file.
+                // Any read or parse failure drops the loaded data and reading moves on to the next
+                // queued file.
                 locDictStruct.Clear();
                 translIndex = -1;
+                if (nameList != null)
+                    readDataResult = ExiReadData();
             }
             return readDataResult;
         }
