@@ -22,7 +22,7 @@ namespace Localize.Net.Dictionary
         public ReadDataResult ExiReadData()
         {
             ReadDataResult result = null;
-            string value1 = "", value2 = "";
+            string origText = "", translText = "";
             try
             {
                 string line;
@@ -32,32 +32,32 @@ namespace Localize.Net.Dictionary
                     // The trailing comma makes ReadText find a terminator after the last field.
                     line = reader.ReadLine() + ",";
                     pos = 0;
-                    value1 = ReadText(line, ref pos);
-                    string spec1 = ReadText(line, ref pos);
-                    value2 = ReadText(line, ref pos);
-                    string spec2 = ReadText(line, ref pos);
-                    string spec3 = ReadText(line, ref pos);
-                    // spec3 is null when the line has fewer than five fields. Lines of type NUM or
+                    origText = ReadText(line, ref pos);
+                    string origAccelerator = ReadText(line, ref pos);
+                    translText = ReadText(line, ref pos);
+                    string translAccelerator = ReadText(line, ref pos);
+                    string type = ReadText(line, ref pos);
+                    // type is null when the line has fewer than five fields. Lines of type NUM or
                     // ACL, multi-char accelerators and empty translations are skipped.
-                    if (spec3 != null && spec3.CompareTo("NUM") != 0 && spec3.CompareTo("ACL") != 0 &&
-                        spec1.Length < 2 && spec2.Length < 2 && value2.Length > 0)
+                    if (type != null && type.CompareTo("NUM") != 0 && type.CompareTo("ACL") != 0 &&
+                        origAccelerator.Length < 2 && translAccelerator.Length < 2 && translText.Length > 0)
                     {
-                        if (spec1.Length > 0)
+                        if (origAccelerator.Length > 0)
                         {
                             // The accelerator is marked by inserting "&" before its first
                             // occurrence in the text, e.g. "Open" with "O" gives "&Open".
-                            pos = value1.IndexOf(spec1);
+                            pos = origText.IndexOf(origAccelerator);
                             if (pos >= 0)
-                                value1 = value1.Insert(pos, "&");
+                                origText = origText.Insert(pos, "&");
                         }
-                        if (spec2 != "")
+                        if (translAccelerator != "")
                         {
-                            pos = value2.IndexOf(spec2);
+                            pos = translText.IndexOf(translAccelerator);
                             if (pos >= 0)
-                                value2 = value2.Insert(pos, "&");
+                                translText = translText.Insert(pos, "&");
                         }
                         // Source language is always reported as "en", whatever the file holds.
-                        result = new ReadDataResult(value1, "en", value2);
+                        result = new ReadDataResult(origText, "en", translText);
                         break;
                     }
                 }
@@ -120,17 +120,17 @@ namespace Localize.Net.Dictionary
                 // texts are doubled.
                 writer.Write("\"");
                 writer.Flush();
-                byte[] address;
+                byte[] bytes;
                 System.Globalization.CultureInfo cult = System.Globalization.CultureInfo.CreateSpecificCulture(origLang);
-                System.Text.Encoding code = Encoding.GetEncoding(cult.TextInfo.ANSICodePage);
-                address = code.GetBytes(origString.Replace("\"", "\"\""));
-                writer.BaseStream.Write(address, 0, address.Length);
+                Encoding encoding = Encoding.GetEncoding(cult.TextInfo.ANSICodePage);
+                bytes = encoding.GetBytes(origString.Replace("\"", "\"\""));
+                writer.BaseStream.Write(bytes, 0, bytes.Length);
                 writer.Write("\",,\"");
                 writer.Flush();
                 cult = System.Globalization.CultureInfo.CreateSpecificCulture(translLang);
-                code = Encoding.GetEncoding(cult.TextInfo.ANSICodePage);
-                address = code.GetBytes(translString.Replace("\"", "\"\""));
-                writer.BaseStream.Write(address, 0, address.Length);
+                encoding = Encoding.GetEncoding(cult.TextInfo.ANSICodePage);
+                bytes = encoding.GetBytes(translString.Replace("\"", "\"\""));
+                writer.BaseStream.Write(bytes, 0, bytes.Length);
                 // Output has empty accelerator fields and type TXT.
                 writer.WriteLine("\",,TXT");
                 result = true;
@@ -177,9 +177,9 @@ namespace Localize.Net.Dictionary
                 }
                 if (nameList.Count > 0)
                 {
-                    string filename = nameList.Dequeue().ToString();
-                    Encoding code = Encoding.GetEncoding(codePage);
-                    reader = new StreamReader(filename, code);
+                    string filename = nameList.Dequeue();
+                    Encoding encoding = Encoding.GetEncoding(codePage);
+                    reader = new StreamReader(filename, encoding);
                     DoInitProgress(filename, reader.BaseStream.Length);
                     result = true;
                 }
@@ -195,14 +195,14 @@ namespace Localize.Net.Dictionary
         {
             int len = s.Length;
             string res = "";
-            bool quated = len > pos && s[pos] == '"';
-            if (quated)
+            bool quoted = len > pos && s[pos] == '"';
+            if (quoted)
                 ++pos;
             while (pos < len)
             {
                 // Inside quotes, a doubled quote stands for a literal quote; a quote followed by a
                 // separator closes the field.
-                while (quated && s[pos] == '"')
+                while (quoted && s[pos] == '"')
                 {
                     ++pos;
                     if (s[pos] == '"')
@@ -210,12 +210,12 @@ namespace Localize.Net.Dictionary
                     else
                         if (s[pos] == ',' || s[pos] == ';')
                         {
-                            quated = false;
+                            quoted = false;
                             break;
                         }
                     res += '"';
                 }
-                if (!quated && (s[pos] == ',' || s[pos] == ';'))
+                if (!quoted && (s[pos] == ',' || s[pos] == ';'))
                     break;
                 res += s[pos];
                 ++pos;
