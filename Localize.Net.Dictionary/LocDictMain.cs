@@ -126,12 +126,8 @@ namespace Localize.Net.Dictionary
             List<string> result = new List<string>();
             string[] fileNames = System.IO.Directory.GetFiles(runDirectory,
                                                               string.Format("*LocNet2_{0}.dictionary", language));
-            string name;
             foreach (string fname in fileNames)
-            {
-                name = Path.GetFileName(fname);
-                result.Add(name);
-            }
+                result.Add(Path.GetFileName(fname));
             return result;
         }
 

@@ -129,8 +129,7 @@ namespace Localize.Net.Dictionary
         {
             bool result = true;
             // Assumes ExiWriteOpen succeeded; otherwise nameList is null or empty and this throws.
-            string s = nameList.Dequeue().ToString();
-            locDictStruct.WriteXml(s, System.Data.XmlWriteMode.IgnoreSchema);
+            locDictStruct.WriteXml(nameList.Dequeue(), System.Data.XmlWriteMode.IgnoreSchema);
             locDictStruct.Clear();
             return result;
         }
@@ -202,7 +201,7 @@ namespace Localize.Net.Dictionary
                 // ExiReadOpen must run first, or nameList is null.
                 if (nameList.Count > 0)
                 {
-                    string filename = nameList.Dequeue().ToString();
+                    string filename = nameList.Dequeue();
                     locDictStruct.ReadXml(filename, System.Data.XmlReadMode.IgnoreSchema);
                     DoInitProgress(filename, locDictStruct.Dictionary.Count);
                     result = true;
